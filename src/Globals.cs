@@ -889,9 +889,8 @@ namespace _3PStart
         // returns true if the server is valid in its installation (launcher and update folder hash's must be identical)
         public static bool CheckServerHash()
         {
-            // Hashed with the file name included, unlike the client launcher checks, which pass
-            // false; version.nfo's LauncherHash must match this form to pass here.
-            var serverLauncherHash = Globals.CreateMD5ForFile(Globals.ServerSrcFile3PEXE);
+            // The server's launcher, hashed like the client launcher checks (content only).
+            var serverLauncherHash = Globals.CreateMD5ForFile(Path.Combine(Globals.ServerDirUpdateClient, Globals.SystemFile3PLauncherEXE), false);
             var versionNfoLauncherHash = Globals.GetValueFromVersionInfo("LauncherHash", Globals.ServerFileVersionInfo);
             if (serverLauncherHash != versionNfoLauncherHash)
             {
@@ -967,8 +966,8 @@ namespace _3PStart
 
         /// <summary>
         /// With addFilename the lower-cased file name is hashed in front of the content, so this
-        /// value differs from a plain MD5 of the file. Launcher comparisons pass false, and
-        /// CheckServerHash uses the default true. A missing file gives "".
+        /// value differs from a plain MD5 of the file. Launcher comparisons, CheckServerHash's
+        /// among them, pass false. A missing file gives "".
         /// </summary>
         public static string CreateMD5ForFile(String file, bool addFilename = true)
         {
