@@ -60,7 +60,7 @@ namespace _3PStart
                         using (Globals.progressForm = new ProgressForm())
                         {
                             Globals.progressForm.Show();
-                            Globals.progressForm.Refresh();
+                            Application.DoEvents();
                             Globals.CleanDirectory();
                             Globals.CopyNewVersion();
                         }

@@ -46,7 +46,7 @@ namespace _3PStart
         public void UpdateProgressCopyNew(int percent)
         {
             this.progressBarCopyNew.Value = percent;
-            this.Refresh();
+            Application.DoEvents();
         }
     }
 }
