@@ -328,10 +328,10 @@ namespace _3PStart
                 string ubic = "LogCrash" + GetDateStringFileSort(DateTime.Today) + ".txt";
                 ubic = Globals.ClientDir + @"\" + ubic;
 
-                StreamWriter u = new StreamWriter(ubic, true, System.Text.Encoding.Default);
-
-                u.Write(errors);
-                u.Close();
+                using (StreamWriter u = new StreamWriter(ubic, true, System.Text.Encoding.Default))
+                {
+                    u.Write(errors);
+                }
 
                 FileInfo l = new FileInfo(ubic);
                 l.CreationTime = DateTime.Now;
@@ -404,12 +404,14 @@ namespace _3PStart
             {
                 // CreateSubKey creates the key even when it is only read; GetLangCode checks
                 // whether the key exists first, before any load.
-                RegistryKey u = Registry.CurrentUser.CreateSubKey(keyPath);
-                if (u != null)
+                using (RegistryKey u = Registry.CurrentUser.CreateSubKey(keyPath))
                 {
-                    // A value that exists but is not a string makes the cast throw; that is logged
-                    // and the default is returned.
-                    s = (string)u.GetValue(subKey, defaultValue);
+                    if (u != null)
+                    {
+                        // A value that exists but is not a string makes the cast throw; that is logged
+                        // and the default is returned.
+                        s = (string)u.GetValue(subKey, defaultValue);
+                    }
                 }
             }
             catch (Exception ex)
@@ -423,10 +425,12 @@ namespace _3PStart
         {
             try
             {
-                RegistryKey u = Registry.CurrentUser.CreateSubKey(keyPath);
-                if (u != null)
+                using (RegistryKey u = Registry.CurrentUser.CreateSubKey(keyPath))
                 {
-                    u.SetValue(subKey, s);
+                    if (u != null)
+                    {
+                        u.SetValue(subKey, s);
+                    }
                 }
             }
             catch (Exception ex)

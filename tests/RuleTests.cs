@@ -10,12 +10,12 @@ namespace _3PStart.Tests
         [Fact]
         public void Language_SavedCodePicksTheMessagesLanguageAndAnUnknownOneFallsBackToDutch()
         {
-            RegistryKey key = Registry.CurrentUser.CreateSubKey(Globals.RegPathMain3P);
-            key.SetValue("LangCode", "FR");
+            // Mono closes every open handle of a key when the program closes its own, so each write opens the key anew
+            Registry.CurrentUser.CreateSubKey(Globals.RegPathMain3P).SetValue("LangCode", "FR");
             Globals.AddTranslations();
             Assert.Equal("Impossible de mettre à jour", Globals.FindTranslation(29));
 
-            key.SetValue("LangCode", "XX");
+            Registry.CurrentUser.CreateSubKey(Globals.RegPathMain3P).SetValue("LangCode", "XX");
             Globals.AddTranslations();
             Assert.Equal("Kan niet updaten", Globals.FindTranslation(29));
         }
