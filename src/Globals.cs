@@ -367,11 +367,11 @@ namespace _3PStart
 
             try
             {
-                RegistryKey MDACKEy = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\DataAccess");
-                if (MDACKEy != null)
+                RegistryKey MDACKey = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\DataAccess");
+                if (MDACKey != null)
                 {
-                    string v = (string)MDACKEy.GetValue("Version", "");
-                    string v2 = (string)MDACKEy.GetValue("FullInstallVer", "");
+                    string v = (string)MDACKey.GetValue("Version", "");
+                    string v2 = (string)MDACKey.GetValue("FullInstallVer", "");
 
                     // Only the first three characters are parsed, so "2.80.1022" becomes 2.8 and
                     // "10.0" becomes "10." and so 10; the check passes if either value meets
@@ -1564,7 +1564,7 @@ namespace _3PStart
                 // OpenSubKey on a null Key_NetFramework throws here; nothing in this method
                 // catches it.
                 RegistryKey Net10Key = Key_NetFramework.OpenSubKey(@"v1.0.3705");
-                RegistryKey Net103Key = Key_NetFramework.OpenSubKey(@"v1.1.4322");
+                RegistryKey Net11Key = Key_NetFramework.OpenSubKey(@"v1.1.4322");
                 RegistryKey Net20Key = Key_NetFramework.OpenSubKey(@"v2.0.50727");
                 RegistryKey Net30Key = Key_NetFramework.OpenSubKey(@"v3.0");
                 RegistryKey Net35Key = Key_NetFramework.OpenSubKey(@"v3.5");
@@ -1585,7 +1585,7 @@ namespace _3PStart
                     dotNetVersion = "v2.0.50727 (" + Net20Key.GetValue("Version")?.ToString() + ")";
                 }
                 // .NET 1.1
-                else if (Net103Key != null)
+                else if (Net11Key != null)
                 {
                     dotNetVersion = "v1.1.4322";
                 }
@@ -1622,23 +1622,23 @@ namespace _3PStart
                                 Globals.FindTranslation(44) + "\n" +
                                 Globals.FindTranslation(45); // Bij problemen, gelieve uw IT-verantwoordelijke te raadplegen of wendt u tot de DORMENIX Helpdesk.
                     
-                    bool downtoad = false;
+                    bool download = false;
                     if (updateNow)
                     {
                         // Past the cutoff date the user may not continue; before it, Cancel skips
                         // the download and use continues.
                         canUse3PWithoutUpdate = false;
                         MessageBox.Show(mess, cap, MessageBoxButtons.OK);
-                        downtoad = true;
+                        download = true;
                     }
                     else
                     {
                         if (MessageBox.Show(mess, cap, MessageBoxButtons.OKCancel) == DialogResult.OK)
                         {
-                            downtoad = true;
+                            download = true;
                         }
                     }
-                    if (downtoad)
+                    if (download)
                     {
                         OpenWebsite(@"http://www.google.com/search?q=dotnet 2.0&btnI=I");
                     }
