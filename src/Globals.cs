@@ -563,7 +563,7 @@ namespace _3PStart
         }
         #endregion
 
-        #region copyflies
+        #region copy files
         // folders and files can be there, can be can be copied
         public static void CopyFilesFromRootToRoot(string rootDirSource, string rootDirDestination)
         {
@@ -1063,7 +1063,7 @@ namespace _3PStart
 
         #endregion
 
-        #region MDARClassAndMaths
+        #region shortcut and conversions
 
         // maak op je bureaublad een snelkoppeling naar DORMENIX
         public static void CreateShortCut()
