@@ -19,7 +19,7 @@ namespace _3PStart
     {
         #region constants
         // MDAC has to be at least 2.7
-        public const float MinimalMDACVersion = (float)2.7;
+        public const float MinimalMDACVersion = 2.7f;
         #endregion
         #region system
         #region directory and file names
@@ -462,7 +462,7 @@ namespace _3PStart
                         // exceed the preset total. With a zero total the double division gives
                         // Infinity, and the clamp keeps 100 only because the cast wraps to
                         // int.MinValue first, which is then raised to 0.
-                        int perc = (int)Math.Floor(((double)Globals.NumberOfFilesHandled / (double)Globals.NumberOfFilesToHandle) * 100);
+                        int perc = (int)Math.Floor(((double)Globals.NumberOfFilesHandled / Globals.NumberOfFilesToHandle) * 100);
                         if (perc < 0) perc = 0;
                         if (perc > 100) perc = 100;
                         Globals.progressForm.UpdateProgressCopyNew(perc);
@@ -577,11 +577,9 @@ namespace _3PStart
 		        CopyFilesFromRootToRoot(sourceSubDir, destSubDir);		
 	        }
 
-	        string srcFile;
 	        string destSrcFile;
-            foreach(var filein in Directory.GetFiles(rootDirSource))
+            foreach(var srcFile in Directory.GetFiles(rootDirSource))
             {
-    		    srcFile = filein;
 		        destSrcFile = Path.Combine(rootDirDestination, Path.GetFileName(srcFile));
 		        CopyFile(srcFile, destSrcFile, true); // will track errors
 	        }
@@ -1217,7 +1215,6 @@ namespace _3PStart
             DataTable table = new DataTable("Translations");
 
             DataColumn column;
-            DataRow row;
 
             // Create new DataColumn, set DataType, ColumnName 
             // and add to DataTable.    
@@ -1534,7 +1531,6 @@ namespace _3PStart
 
         public static bool CheckDotNetversion(bool showWarning)
         {
-            bool clientReady = true;
             bool canUse3PWithoutUpdate = true;
 
             // can we do this check
