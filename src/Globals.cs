@@ -325,15 +325,15 @@ namespace _3PStart
             {
                 // One crash log per day; the writer appends, so several runs on the same day
                 // accumulate in one file.
-                string ubic = "LogCrash" + GetDateStringFileSort(DateTime.Today) + ".txt";
-                ubic = Globals.ClientDir + @"\" + ubic;
+                string logFile = "LogCrash" + GetDateStringFileSort(DateTime.Today) + ".txt";
+                logFile = Globals.ClientDir + @"\" + logFile;
 
-                using (StreamWriter u = new StreamWriter(ubic, true, System.Text.Encoding.Default))
+                using (StreamWriter u = new StreamWriter(logFile, true, System.Text.Encoding.Default))
                 {
                     u.Write(errors);
                 }
 
-                FileInfo l = new FileInfo(ubic);
+                FileInfo l = new FileInfo(logFile);
                 l.CreationTime = DateTime.Now;
             }
         }
@@ -1086,11 +1086,11 @@ namespace _3PStart
                         try
                         {
                             // shortcutinfo opbouwen
-                            string ubicTarget = Globals.ClientDir + "\\3PStart.exe";
+                            string shortcutTarget = Globals.ClientDir + "\\3PStart.exe";
                             Type link = Type.GetTypeFromProgID("WScript.Shell");
                             object oSc = Activator.CreateInstance(link);
                             object o = link.InvokeMember("CreateShortcut", System.Reflection.BindingFlags.InvokeMethod, null, oSc, new object[] { newShortCutPath });
-                            link.InvokeMember("TargetPath", System.Reflection.BindingFlags.SetProperty, null, o, new object[] { ubicTarget });
+                            link.InvokeMember("TargetPath", System.Reflection.BindingFlags.SetProperty, null, o, new object[] { shortcutTarget });
                             link.InvokeMember("Save", System.Reflection.BindingFlags.InvokeMethod, null, o, null);
                         }
                         catch (Exception ex)
